@@ -9,7 +9,7 @@ using ProgramDataAccess.ServiceReference;
 
 namespace ProgramServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class ProgramService : IProgramService
     {
         static readonly ConcurrentDictionary<string, object> packets = new ConcurrentDictionary<string, object>();
