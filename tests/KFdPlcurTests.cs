@@ -42,6 +42,10 @@ public class KFdPlcurTests : IDisposable
 
         Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
         Assert.Equal("Usuario o clave inválidos", error);
+
+        host.Abort();
+        Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "secreta" }, out dataOut, out error));
+        Assert.NotEqual("", error);
     }
 
     [Fact]
