@@ -75,18 +75,11 @@ namespace KFdPlcurBD
                     return resp;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // The server may have applied the delta before the time ran out: reconnect, but don't send it again.
                 InicializaServer();
-                resp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resp == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return resp;
-                }
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -516,14 +509,11 @@ namespace KFdPlcurBD
                 pDataOUT = pStOUT;
                 return resp;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // The server may have run the statement before the time ran out: reconnect, but don't send it again.
                 InicializaServer();
-                object[] pStIN = (object[])pDataIN;
-                object[] pStOUT;
-                int resp = com.EjecutarSQL(pStIN, out pStOUT, out pStError);
-                pDataOUT = pStOUT;
-                return resp;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

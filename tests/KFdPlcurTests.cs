@@ -140,18 +140,31 @@ public class KFdPlcurTests : IDisposable
         Assert.Equal(new object[] { "Liquidar", "2026", 12 }, (object[])dataOut);
     }
 
+    // Under Mono the first call after a dropped connection times out.
     [Fact]
-    public void DroppedConnection_ReinitializingCallsLogInAgain_OthersReportInactivity()
+    public void DroppedConnection_ReinitializingCallsLogInAgain_WritesAreNotResent_OthersReportInactivity()
     {
         server.AsignaEmpresa(new object[] { "EMP01" });
         DropConnection();
+        int recsOut;
+        object parameters = "";
+        object owner = "";
+        server.AS_GetRecords("Nomina", -1, out recsOut, 0, "", ref parameters, ref owner);
+
+        DropConnection();
         object dataOut;
         string error;
+        COMException ex = Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+        Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
         Assert.Equal(0, server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         Assert.Equal(new object[] { "juan", "", "select 1" }, (object[])dataOut);
 
         DropConnection();
-        COMException ex = Assert.Throws<COMException>(() => server.Generic(new object[] { "a" }, out dataOut));
+        int errors;
+        Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Cargos", new byte[] { 9 }, 0, out errors, ref owner));
+
+        DropConnection();
+        ex = Assert.Throws<COMException>(() => server.Generic(new object[] { "a" }, out dataOut));
         Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
     }
 
