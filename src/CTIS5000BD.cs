@@ -17,8 +17,8 @@ namespace KFdPlcurBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_serverAddress;
+        private string g_serviceName;
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public KFdPlcur() : base()
@@ -27,18 +27,18 @@ namespace KFdPlcurBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<ProgramDataAccess.ServiceReference.IProgramService>(valueA, valueB).Channel;
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
+            com = new ServiceWrapper<ProgramDataAccess.ServiceReference.IProgramService>(serverAddress, serviceName).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)

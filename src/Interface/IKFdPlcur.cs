@@ -9,7 +9,7 @@ namespace KFdPlcurBD
 	public interface IKFdPlcur
     {
 
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string serverAddress, string serviceName);
 		int ProgramLogin(object p_data_in, out object p_data_out,out string p_txtError);
 		int Generic( object pDataIN, out  object pDataOUT);
 		DateTime BuscarFechaServidor()  ;

@@ -2,12 +2,12 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Opens a channel of T to the application server: valueA is its host:port, valueB the service's name.
+    // Opens a channel of T to the service serviceName of the application server at serverAddress (host:port).
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string serverAddress, string serviceName)
         {
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + serverAddress + "/" + serviceName);
             Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
         }
 
