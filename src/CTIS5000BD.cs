@@ -437,9 +437,7 @@ namespace KFdPlcurBD
                 object[] pStIN = (object[])pDataIN;
 
             
-                int resp = com.GenerarRMT(pStIN);   
-
-                return resp;
+                return com.GenerarRMT(pStIN);
             }
             catch (FaultException ex)
             {
